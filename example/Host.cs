@@ -75,7 +75,6 @@ public static class Host
                 foreach (char c in new string('\b', held.Length) + text) input.Add(new Event { type = EventType.KeyDown, character = c });
                 break;
             case "show":
-                Show();
                 break;
             default:
                 Console.WriteLine("unknown command: " + line);
@@ -83,6 +82,7 @@ public static class Host
         }
         Frame(input);
         Frame(new List<Event>());
+        if (w[0] == "show") Show();
     }
 
     // the game quits: each addon's OnDestroy runs
