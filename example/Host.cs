@@ -30,7 +30,6 @@ public static class Host
         GameEvents.onGUIApplicationLauncherDestroyed = new EventVoid();
         InputLockManager.locks.Clear();
         GUI.FocusControl("");
-        GUI.drawn.Clear();
         addons = new List<GameObject>();
         foreach (Type t in typeof(KtDevMode).Assembly.GetTypes())
         {
