@@ -106,7 +106,7 @@ public class HostTests
     public void FocusedFieldLocksGameControls()
     {
         Play(Solar, "click VESSEL 1");
-        Assert.Equal(ControlTypes.KSC_FACILITIES | ControlTypes.TRACKINGSTATION_UI | ControlTypes.EDITOR_LOCK, InputLockManager.locks["KtDevModeLock"]);
+        Assert.Equal(ControlTypes.KSC_FACILITIES | ControlTypes.TRACKINGSTATION_UI | ControlTypes.EDITOR_LOCK | ControlTypes.ALL_SHIP_CONTROLS, InputLockManager.locks["KtDevModeLock"]);
         Play("click CLEAR ALL");
         Assert.Equal("", GUI.GetNameOfFocusedControl());
         Assert.Empty(InputLockManager.locks);

@@ -122,7 +122,7 @@ namespace KerbalTimesDevMode
             if (bodies != null && activeFilter != filter) { activeFilter = filter; RefreshShown(); }
 
             bool wantLock = show && typing;
-            if (wantLock && !locked) { InputLockManager.SetControlLock(ControlTypes.KSC_FACILITIES | ControlTypes.TRACKINGSTATION_UI | ControlTypes.EDITOR_LOCK, LockId); locked = true; }
+            if (wantLock && !locked) { InputLockManager.SetControlLock(ControlTypes.KSC_FACILITIES | ControlTypes.TRACKINGSTATION_UI | ControlTypes.EDITOR_LOCK | ControlTypes.ALL_SHIP_CONTROLS, LockId); locked = true; }
             else if (!wantLock && locked) { InputLockManager.RemoveControlLock(LockId); locked = false; }
         }
 

@@ -35,7 +35,7 @@ public static class GameEvents
 }
 
 [Flags]
-public enum ControlTypes : ulong { KSC_FACILITIES = 1, TRACKINGSTATION_UI = 2, EDITOR_LOCK = 4 }
+public enum ControlTypes : ulong { KSC_FACILITIES = 1, TRACKINGSTATION_UI = 2, EDITOR_LOCK = 4, ALL_SHIP_CONTROLS = 8 }
 
 public static class InputLockManager
 {
