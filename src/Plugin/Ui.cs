@@ -124,11 +124,11 @@ namespace KerbalTimesDevMode
                 for (int x = 0; x < s; x++)
                 {
                     bool border = x < 2 || y < 2 || x >= s - 2 || y >= s - 2;
-                    bool hat = y >= 26 && y <= 31 && x >= 6 && x <= 31;
-                    bool usa = y >= 12 && y <= 22 && x >= 6 && x <= 16;
+                    bool header = y >= 26 && y <= 31 && x >= 6 && x <= 31;
+                    bool picture = y >= 12 && y <= 22 && x >= 6 && x <= 16;
                     bool sideLines = (y == 20 || y == 16 || y == 12) && x >= 20 && x <= 31;
-                    bool brim = (y == 8 || y == 5) && x >= 6 && x <= 31;
-                    t.SetPixel(x, y, (border || hat || usa || sideLines || brim) ? Orange : bg);
+                    bool bottomLines = (y == 8 || y == 5) && x >= 6 && x <= 31;
+                    t.SetPixel(x, y, (border || header || picture || sideLines || bottomLines) ? Orange : bg);
                 }
             t.Apply(); return t;
         }
