@@ -19,7 +19,7 @@ namespace KerbalTimesDevMode
         private static Texture2D Tex(Color c)
         {
             var t = new Texture2D(2, 2, TextureFormat.RGBA32, false);
-            var px = new Color[4]; for (int i = 0; i < 4; i++) px[i] = c;
+            var px = new Color[4]; for (int i = 0; i < px.Length; i++) px[i] = c;
             t.SetPixels(px); t.Apply(); t.hideFlags = HideFlags.HideAndDontSave;
             return t;
         }
